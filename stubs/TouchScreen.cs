@@ -11,8 +11,8 @@ namespace BirdSmash
     /// </summary>
     public class TouchScreen : GameComponent
     {
-        // MonoGame keeps the touch panel's entry internal.
-        static readonly MethodInfo addEvent = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null);
+        // MonoGame keeps the touch panel's entry internal; the tests tap through it too.
+        internal static readonly MethodInfo addEvent = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null);
 
         // Whether the left button was down on the last update
         bool down;

@@ -18,9 +18,6 @@ namespace BirdSmash.Tests
         // this one.
         static readonly BlockingCollection<Action> gameThread = new BlockingCollection<Action>();
 
-        // The touch panel's internal entry, the one the touch screen stand-in calls
-        static readonly MethodInfo addEvent = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null);
-
         static GameTests()
         {
             new Thread(() => { foreach (Action work in gameThread.GetConsumingEnumerable()) work(); }) { IsBackground = true }.Start();
@@ -68,7 +65,7 @@ namespace BirdSmash.Tests
         /// </summary>
         static void touch(Game1 game, TouchLocationState state, int x, int y)
         {
-            addEvent.Invoke(null, new object[] { 0, state, new Vector2(x, y) });
+            TouchScreen.addEvent.Invoke(null, new object[] { 0, state, new Vector2(x, y) });
             game.RunOneFrame();
         }
 
