@@ -151,9 +151,9 @@ namespace BirdSmash
 
             // Initialize randomizers
             birdLPos = new Random();
-            // Two generators are created back to back. On this framework both can be seeded from
-            // the same clock tick, so the two columns may be correlated.
-            birdRPos = new Random();
+            // The right generator is seeded from the left one, so the two columns differ even when
+            // both are created in the same clock tick.
+            birdRPos = new Random(birdLPos.Next());
 
             // Gets width and height of screen
             screenWidth = graphics.GraphicsDevice.Viewport.Width;
@@ -300,8 +300,8 @@ namespace BirdSmash
 
 
             // Birds are tested before buttons, so a bird overlapping a button takes the tap. Hits
-            // also count while paused or after the game has ended.
-            if (birdLPosition.Contains((int)touch.Position.X, (int)touch.Position.Y))
+            // count only in play, not while paused or after the game has ended.
+            if (playmode && !gameend && birdLPosition.Contains((int)touch.Position.X, (int)touch.Position.Y))
             {
                 totScore++;
                 // A hit bird is relaunched from the bottom at full upward speed, in a new random
@@ -315,7 +315,7 @@ namespace BirdSmash
                 birdLPosition = new Rectangle(birdLLoc, screenHeight - birdSize, birdSize, birdSize);
                 
             }
-            else if (birdRPosition.Contains((int)touch.Position.X, (int)touch.Position.Y))
+            else if (playmode && !gameend && birdRPosition.Contains((int)touch.Position.X, (int)touch.Position.Y))
             {
                 totScore++;
                 birdRVelocity = birdVelocity;

@@ -151,12 +151,16 @@ namespace BirdSmash.Tests
             {
                 tap(game, 90, 30);
                 runFrames(game, 10);
-                tap(game, 90, 90);
                 Rectangle right = get<Rectangle>(game, "birdRPosition");
                 tapCentre(game, right);
                 Assert.Equal(1, get<int>(game, "totScore"));
-                Assert.Equal(420, get<Rectangle>(game, "birdRPosition").Top);
+                Assert.True(get<Rectangle>(game, "birdRPosition").Top > right.Top);
                 Assert.True(get<Rectangle>(game, "birdLPosition").Top < 420);
+
+                // A bird frozen by Pause scores nothing.
+                tap(game, 90, 90);
+                tapCentre(game, get<Rectangle>(game, "birdLPosition"));
+                Assert.Equal(1, get<int>(game, "totScore"));
             });
         }
 
@@ -179,6 +183,9 @@ namespace BirdSmash.Tests
                 runUntil(game, () => get<int>(game, "miss") >= 3);
                 Assert.Equal(3, get<int>(game, "miss"));
                 Assert.True(get<bool>(game, "gameend"));
+                // The birds are hidden once the game has ended, and score nothing.
+                tapCentre(game, get<Rectangle>(game, "birdLPosition"));
+                Assert.Equal(1, get<int>(game, "totScore"));
             });
         }
 
@@ -187,8 +194,8 @@ namespace BirdSmash.Tests
         {
             withGame(game =>
             {
-                tapCentre(game, get<Rectangle>(game, "birdLPosition"));
                 tap(game, 90, 30);
+                tapCentre(game, get<Rectangle>(game, "birdLPosition"));
                 runUntil(game, () => get<int>(game, "miss") > 0);
                 Assert.Equal(1, get<int>(game, "totScore"));
 
@@ -237,6 +244,8 @@ namespace BirdSmash.Tests
                 Assert.Equal(left, get<Rectangle>(game, "birdLPosition"));
                 Assert.Equal(right, get<Rectangle>(game, "birdRPosition"));
 
+                tap(game, 90, 30);
+                right = get<Rectangle>(game, "birdRPosition");
                 // The finger stays on the right bird's spot while the bird is put back under it.
                 touch(game, TouchLocationState.Pressed, right.Center.X, right.Center.Y);
                 typeof(Game1).GetField("birdRPosition", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game, right);
