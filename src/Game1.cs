@@ -197,10 +197,10 @@ namespace BirdSmash
             miss = 0;
 
             // Initialize bird velocity and acceleration.
-            birdVelocity = (float)600;
+            birdVelocity = 600;
             // 400 px/s² against a 600 px/s launch peaks after 1.5 s at about 450 px above the
             // start.
-            birdAcceleration = (float)400;
+            birdAcceleration = 400;
             touching = false;
 
             // Initialize bird y velocities
