@@ -106,8 +106,8 @@ namespace BirdSmash
 
         /// <summary>
         /// Allows the game to perform any initialization it needs to before starting to run.
-        /// This is where it can query for any required services and load any non-graphic.
-        /// related content.  Calling base.Initialize will enumerate through any components.
+        /// This is where it can query for any required services and load any non-graphic
+        /// related content.  Calling base.Initialize will enumerate through any components
         /// and initialize them as well.
         /// </summary>
         protected override void Initialize()
@@ -116,7 +116,7 @@ namespace BirdSmash
         }
 
         /// <summary>
-        /// LoadContent will be called once per game and is the place to load.
+        /// LoadContent will be called once per game and is the place to load
         /// all of your content.
         /// </summary>
         protected override void LoadContent()
